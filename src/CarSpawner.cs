@@ -59,7 +59,6 @@ public class CarSpawner : MonoBehaviour
             car.GetComponent<AiUserSwitcher>().SwitchToAi();
             car.SetCarSpawner(this);
             currCars.Add(car);
-            spawnedPoints.Add(outtr);
             shouldSpawn--;
         }
     }
@@ -70,7 +69,7 @@ public class CarSpawner : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks a child spawn point not used since the last reset, then jitters by up to ±spread on x
+    /// Picks a child spawn point not used since the last reset and records it, then jitters by up to ±spread on x
     /// and z. Once every point has been used the list clears so points are reused. With no
     /// children, Random.Range gives 0 and GetChild throws.
     /// </summary>
@@ -88,6 +87,7 @@ public class CarSpawner : MonoBehaviour
             rnd = Random.Range(0, childCount);
         }
         outtr = transform.GetChild(rnd);
+        spawnedPoints.Add(outtr);
 
         if (outtr == null)
         {

@@ -24,8 +24,8 @@ public class GunSwitcher : MonoBehaviour {
     // looks to forward if it's AI
     public bool SwitchGun(int i)
     {
-        // If it's the same skin don't do anything
-        if (i == gunSkin)
+        // If it's the same skin and its gun is on the car don't do anything
+        if (i == gunSkin && currGun != null)
             return false;
 
         // Removes previous gun

@@ -34,13 +34,10 @@ public class MainMenu : MonoBehaviour
         Time.fixedDeltaTime = 0.02f;
         UpdToggles();
 
+        // Kills are loaded before SpawnCar, so the first lock check uses the saved lifetime kills.
+        GameManager.LoadKills();
         SpawnCar();
 
-        lockImg.SetActive(false);
-
-        // Kills are loaded after SpawnCar, so the first lock check uses whatever GameManager.kills
-        // already holds.
-        GameManager.LoadKills();
         kills.text = "KILLS: " + GameManager.kills.ToString();
         Cursor.lockState = CursorLockMode.None;
         Cursor.visible = true;
