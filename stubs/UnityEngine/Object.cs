@@ -8,9 +8,16 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name;
+        string objectName;
         public HideFlags hideFlags;
         internal bool dying, destroyed;   // Destroy called / done at the end of the frame
+
+        // A component's name is its GameObject's.
+        public string name
+        {
+            get => this is Component c ? c.go.name : objectName;
+            set { if (this is Component c) c.go.name = value; else objectName = value; }
+        }
 
         static bool IsNull(Object o) => o is null || o.destroyed;
         public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b);
