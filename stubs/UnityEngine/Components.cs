@@ -52,7 +52,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material mat;
-        public Material material { get => mat ??= new Material(null); set => mat = value; }
+        public Material material => mat ??= new Material(null);
     }
 
     public class Material : Object

@@ -47,7 +47,7 @@ namespace UnityEngine
         }
 
         public GameObject gameObject => this;
-        public bool activeInHierarchy => activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
+        internal bool activeInHierarchy => activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {
@@ -143,7 +143,7 @@ namespace UnityEngine
             set => lr = par is null ? value : Quaternion.Inverse(par.rotation) * value;
         }
 
-        public Transform parent { get => par; set => SetParent(value); }
+        public Transform parent => par;
         public void SetParent(Transform p) => SetParent(p, true);
 
         public void SetParent(Transform p, bool worldPositionStays)

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Acceleration }
 
     public class Rigidbody : Component
     {
@@ -36,13 +36,8 @@ namespace UnityEngine
             AddForce((d == Vector3.zero ? Vector3.up : d.normalized) * force * (1 - Mathf.Clamp01(d.magnitude / radius)));
         }
 
-        Vector3 Change(Vector3 v, ForceMode mode) => mode switch
-        {
-            ForceMode.Force => v * Time.fixedDeltaTime / mass,
-            ForceMode.Acceleration => v * Time.fixedDeltaTime,
-            ForceMode.Impulse => v / mass,
-            _ => v,
-        };
+        // Applied over one fixed step.
+        Vector3 Change(Vector3 v, ForceMode mode) => v * Time.fixedDeltaTime / (mode == ForceMode.Force ? mass : 1);
     }
 
     public class Collider : Component
