@@ -69,8 +69,8 @@ public class CarSpawner : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks a child spawn point not used since the last reset and records it, then jitters by up to ±spread on x
-    /// and z. Once every point has been used the list clears so points are reused. With no
+    /// Picks a child spawn point not used since the last reset and records it, then jitters by up to
+    /// ±spread on x and z. Once every point has been used the list clears so points are reused. With no
     /// children, Random.Range gives 0 and GetChild throws.
     /// </summary>
     public Vector3 RandomPos(out Transform tr, float spread = 1)
