@@ -42,8 +42,8 @@ namespace UnityEngine
     {
         public static CursorLockMode lockState;
         public static bool visible = true;
-        internal static Texture2D texture;
-        public static void SetCursor(Texture2D tex, Vector2 hotspot, CursorMode mode) => texture = tex;
+        // The cursor's image is the renderer's: nothing is drawn.
+        public static void SetCursor(Texture2D tex, Vector2 hotspot, CursorMode mode) { }
     }
 
     public static class Screen
