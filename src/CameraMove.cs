@@ -231,7 +231,7 @@ public class CameraMove : MonoBehaviour
         else
         {
             // The hotspot is the texture centre, e.g. (16, 16) for a 32x32 cursor.
-            if (crosshairTexture != null)
+            if (cursorTexture != null)
                 Cursor.SetCursor(cursorTexture,
                     new Vector2(cursorTexture.width / 2, cursorTexture.height / 2),
                     CursorMode.Auto);
