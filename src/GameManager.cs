@@ -27,7 +27,7 @@ public class GameManager : MonoBehaviour
 
     CarHealth[] players;
 
-    float startTime = 0;
+    float savedTimeScale = 0;
 
     public static void LoadKills()
     {
@@ -65,7 +65,7 @@ public class GameManager : MonoBehaviour
     void Start()
     {
         // Holds the time scale to restore after pause; starts at normal speed.
-        startTime = 1.0f;
+        savedTimeScale = 1.0f;
         // Gathered once at start, so cars spawned later are not in this list.
         players = FindObjectsOfType<CarHealth>();
         killsText.text = "KILLS: " + currKills;
@@ -146,12 +146,12 @@ public class GameManager : MonoBehaviour
 
         if (pause)
         {
-            startTime = Time.timeScale;
+            savedTimeScale = Time.timeScale;
             Time.timeScale = 0f;
             ShowCursor();
         } else
         {
-            Time.timeScale = startTime; 
+            Time.timeScale = savedTimeScale; 
             if (CameraMove.instance != null)
             {
                 CameraMove.instance.UpdCursor();
