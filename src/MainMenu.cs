@@ -41,7 +41,7 @@ public class MainMenu : MonoBehaviour
         kills.text = "KILLS: " + GameManager.kills.ToString();
         Cursor.lockState = CursorLockMode.None;
         Cursor.visible = true;
-        Cursor.SetCursor((Texture2D)null, Vector2.zero, CursorMode.Auto);
+        Cursor.SetCursor(null, Vector2.zero, CursorMode.Auto);
     }
 
     void Update()
